@@ -81,7 +81,7 @@ public class PlayerCasting : NetworkBehaviour
             ErrorPromptTextManager.current.Init_ErrorPrompt("On Cooldown");
             return;
         }
-        else if (this.gameObject.GetComponent<PlayerMove>()._movementLockType != MovementLockType.Idle)
+        else if (this.gameObject.GetComponent<PlayerMove>()._movementLockType != MovementLockType.None)
         {
             ErrorPromptTextManager.current.Init_ErrorPrompt("Stunned");
         }
@@ -99,7 +99,7 @@ public class PlayerCasting : NetworkBehaviour
             ErrorPromptTextManager.current.Init_ErrorPrompt("Busy");
             return;
         }       
-        else if (_skillLoadout[_index]._requireTarget == true && !_pTargeting.Network_syncSelectedEntity)
+        else if (_skillLoadout[_index]._requireTarget == true && !_pTargeting._syncSelectedEntity)
         {
             ErrorPromptTextManager.current.Init_ErrorPrompt("No Target");
         }
@@ -131,8 +131,8 @@ public class PlayerCasting : NetworkBehaviour
         if (_pStatus._currentMana < _skillLoadout[_index]._manaCost) return; //PREVENT DESYNC ON MANA STATUS
         if (_player._currentPlayerAction != PlayerAction.Idle) return;
 
-        _player.Network_currentPlayerAction = PlayerAction.Casting;
-        _pCombat.Network_currentSheathCondition = WeaponSheathCondition.Sheathed;
+        _player._currentPlayerAction = PlayerAction.Casting;
+        _pCombat._currentSheathCondition = WeaponSheathCondition.Sheathed;
 
         _skillLoadout[_index].Init_SkillInput(_pStatus);
 
@@ -253,7 +253,7 @@ public class PlayerCasting : NetworkBehaviour
         if (!NetworkServer.active) return;
 
         // The action goes back to Idle before the reset so a new cast is accepted right after.
-        _player.Network_currentPlayerAction = PlayerAction.Idle;
+        _player._currentPlayerAction = PlayerAction.Idle;
 
         Rpc_Client_InterruptCast();
         Reset_CastConditions();
@@ -273,7 +273,7 @@ public class PlayerCasting : NetworkBehaviour
 
         if (_setSkill == null) return;
 
-        _player.Network_currentPlayerAction = PlayerAction.Idle;
+        _player._currentPlayerAction = PlayerAction.Idle;
         _setSkill.Init_SkillBehavior(_pStatus);
 
         // The server also plays the cast effect locally, since the rpc does not reach a dedicated

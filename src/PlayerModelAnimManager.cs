@@ -302,7 +302,7 @@ public class PlayerModelAnimManager : MonoBehaviour {
             _pVisual.Play_FootstepEffect((int)_gType.groundMaterial);
         } else {
             _pSound._aSrcFootstep.PlayOneShot(_pSound._footstepSounds[0]);
-            _pVisual.Play_FootstepEffect((int)GroundMaterial.None);
+            _pVisual.Play_FootstepEffect((int)GroundMaterial.Basic);
         }
     }
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Mirror;
-using Mirror.Examples.MultipleMatch;
 
 /// <summary>
 /// Sent from server to client; the text is written as is.

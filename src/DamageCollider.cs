@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class DamageCollider : MonoBehaviour {
+    public float _damageForce = 0;
+}

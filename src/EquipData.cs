@@ -1,0 +1,4 @@
+[System.Serializable]
+public class EquipData {
+    public ScriptableEquip _scriptableEquip;
+}

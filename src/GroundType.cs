@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class GroundType : MonoBehaviour {
+    public GroundMaterial groundMaterial = GroundMaterial.Basic;
+}

@@ -1,0 +1,4 @@
+using UnityEngine;
+
+public class PlayerStats_Profile : ScriptableObject {
+}

@@ -28,8 +28,7 @@ public class AppearanceTests : HostTest {
 
     [Fact]
     public void Guest_WaitsForRaceTag_CulledInOtherScene() {
-        PlayerVisual _g = _scene._networkManager.GetComponent<TelepathyTransport>()
-            .Connect_RemoteClient(new PlayerProfileDataMessage { _nickName = "Guest", _appearanceProfile = ScriptableObject.CreateInstance<PlayerAppearance_Profile>() }).identity.GetComponent<PlayerVisual>();
+        PlayerVisual _g = Connect_Guest(ScriptableObject.CreateInstance<PlayerAppearance_Profile>()).identity.GetComponent<PlayerVisual>();
         HostScene.Run_Frames(30);
         _g._raceTag = "human";
         HostScene.Run_Frames(30);

@@ -69,9 +69,7 @@ public class ClimbingTests : HostTest {
 
     [Fact]
     public void NothingMoves_InChatOrForRemotePlayer() {
-        PlayerAppearance_Profile _look = ScriptableObject.CreateInstance<PlayerAppearance_Profile>();
-        Player _guest = _scene._networkManager.GetComponent<TelepathyTransport>()
-            .Connect_RemoteClient(new PlayerProfileDataMessage { _nickName = "Guest", _appearanceProfile = _look }).identity.GetComponent<Player>();
+        Player _guest = Connect_Guest(ScriptableObject.CreateInstance<PlayerAppearance_Profile>()).identity.GetComponent<Player>();
         HostScene.Run_Frames(30);
         Get<UnityEngine.UI.InputField>(Local.GetComponent<ChatBehaviour>(), "_chatInputField").ActivateInputField();
         HostScene.Run_Frames(1);

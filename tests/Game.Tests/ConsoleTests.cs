@@ -5,19 +5,12 @@ using UnityEngine.UI;
 using Xunit;
 
 public class ConsoleTests : HostTest {
-    private NetworkConnectionToClient Connect_Guest() {
-        PlayerAppearance_Profile _look = ScriptableObject.CreateInstance<PlayerAppearance_Profile>();
-        NetworkConnectionToClient _conn = _scene._networkManager.GetComponent<TelepathyTransport>()
-            .Connect_RemoteClient(new PlayerProfileDataMessage() { _nickName = "Guest", _appearanceProfile = _look });
-        HostScene.Run_Frames(1);
-        return _conn;
-    }
-
     private string ChatLog => Get<Text>(Local.GetComponent<ChatBehaviour>(), "_chatLogText").text;
 
     [Fact]
     public void TypedLines_ReachEveryClientRunHelpAndKick() {
-        NetworkConnectionToClient _guest = Connect_Guest();
+        NetworkConnectionToClient _guest = Connect_Guest(ScriptableObject.CreateInstance<PlayerAppearance_Profile>());
+        HostScene.Run_Frames(1);
         Player _guestPlayer = _guest.identity.GetComponent<Player>();
 
         _scene.Type_ConsoleLine("hello all");

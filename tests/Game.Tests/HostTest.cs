@@ -32,6 +32,10 @@ public abstract class HostTest : IDisposable {
         Assert.Empty(_errors);
     }
 
+    // A remote client joins as "Guest" with that look, as the transport hands it on.
+    protected NetworkConnectionToClient Connect_Guest(PlayerAppearance_Profile _look) =>
+        _scene._networkManager.GetComponent<TelepathyTransport>().Connect_RemoteClient(new PlayerProfileDataMessage() { _nickName = "Guest", _appearanceProfile = _look });
+
     protected static T Get<T>(object _target, string _field) =>
         (T)_target.GetType().GetField(_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(_target);
 }

@@ -21,8 +21,7 @@ public class JoinTests : HostTest {
 
         PlayerAppearance_Profile _guestLook = ScriptableObject.CreateInstance<PlayerAppearance_Profile>();
         _guestLook._setRaceTag = "human";
-        NetworkConnectionToClient _guest = _scene._networkManager.GetComponent<TelepathyTransport>()
-            .Connect_RemoteClient(new PlayerProfileDataMessage() { _nickName = "Guest", _appearanceProfile = _guestLook });
+        NetworkConnectionToClient _guest = Connect_Guest(_guestLook);
         HostScene.Run_Frames(1);
 
         Player _guestPlayer = _guest.identity.GetComponent<Player>();

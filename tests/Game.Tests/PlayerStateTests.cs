@@ -65,8 +65,7 @@ public class PlayerStateTests : HostTest {
 
     [Fact]
     public void NameTag_ColourByLevelGap_HiddenFarOrInOtherScene() {
-        Player _guest = _scene._networkManager.GetComponent<TelepathyTransport>()
-            .Connect_RemoteClient(new PlayerProfileDataMessage { _nickName = "Guest", _appearanceProfile = _scene._appearanceProfile }).identity.GetComponent<Player>();
+        Player _guest = Connect_Guest(_scene._appearanceProfile).identity.GetComponent<Player>();
         HostScene.Run_Frames(3);
         Text _tag = Get<Text>(_guest, "_nicknameText");
         Local.GetComponent<PlayerStats>()._currentLevel = 10;

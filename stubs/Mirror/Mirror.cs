@@ -48,6 +48,7 @@ namespace Mirror
         internal static readonly List<NetworkIdentity> _spawned = new List<NetworkIdentity>();
         private static readonly Dictionary<NetworkBehaviour, object[]> _lastValues = new Dictionary<NetworkBehaviour, object[]>();
         private static uint _nextNetId;
+        private static readonly Dictionary<Type, FieldInfo[]> _syncVarFields = new Dictionary<Type, FieldInfo[]>();
 
         static NetworkServer() => Engine._afterLateUpdate += Check_SyncVars;
 
@@ -106,8 +107,9 @@ namespace Mirror
             foreach (NetworkIdentity identity in _spawned.ToArray())
                 foreach (NetworkBehaviour nb in identity.GetComponents<NetworkBehaviour>())
                 {
-                    FieldInfo[] fields = nb.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                        .Where(f => f.IsDefined(typeof(SyncVarAttribute))).ToArray();
+                    if (!_syncVarFields.TryGetValue(nb.GetType(), out FieldInfo[] fields))
+                        fields = _syncVarFields[nb.GetType()] = nb.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                            .Where(f => f.IsDefined(typeof(SyncVarAttribute))).ToArray();
                     if (!_lastValues.TryGetValue(nb, out object[] last))
                     {
                         object fresh = Activator.CreateInstance(nb.GetType(), true);

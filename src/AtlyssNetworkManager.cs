@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using Mirror;
 
@@ -46,8 +47,16 @@ public class AtlyssNetworkManager : NetworkManager {
 
         NetworkServer.AddPlayerForConnection(_conn, _playerObject);
         _player._currentPlayerCondition = PlayerCondition.Active;
-        _player._currentGameCondition = GameCondition.In_Game;
+        StartCoroutine(Wait_RaceModel(_player));
         HostConsole._current.Create_PeerListEntry(_conn.connectionId, _player);
+    }
+
+    // In_Game only once the race model exists: PlayerVisual hides the model as it spawns, and the
+    // change of game condition shows it.
+    private IEnumerator Wait_RaceModel(Player _player) {
+        PlayerVisual _visual = _player.GetComponent<PlayerVisual>();
+        while (_visual && !_visual._raceModelObject) yield return null;
+        if (_visual) _player._currentGameCondition = GameCondition.In_Game;
     }
 
     // The reverse of PlayerVisual.ApplyOnProfile.

@@ -42,15 +42,15 @@ public class AppearanceTests : HostTest {
     public void RenderPlayerModel_DelayedWhileSheathed() {
         ParticleSystem _tp = Get<ParticleSystem>(V, "_teleportEffect");
         _tp.Stop();
-        V.RenderPlayerModel(true);
+        V.RenderPlayerModel(false);
         HostScene.Run_Frames(10);
-        Assert.Equal((10, false), (Layer(V), _tp.isPlaying));
+        Assert.Equal((0, false), (Layer(V), _tp.isPlaying));
         HostScene.Run_Frames(5);
-        Assert.Equal((0, true), (Layer(V), _tp.isPlaying));
+        Assert.Equal((10, true), (Layer(V), _tp.isPlaying));
         _tp.Stop();
         Local.GetComponent<PlayerCombat>()._currentSheathCondition = WeaponSheathCondition.Unsheathed;
-        V.RenderPlayerModel(false);
-        Assert.Equal((10, true), (Layer(V), _tp.isPlaying));
+        V.RenderPlayerModel(true);
+        Assert.Equal((0, true), (Layer(V), _tp.isPlaying));
     }
 
     [Fact]

@@ -16,15 +16,10 @@ public class PlayerStateTests : HostTest {
         _scene._networkManager.StartHost();
         Assert.True(_scene._loadScreen.activeSelf);
         HostScene.Run_Frames(30);
-        Assert.False(_scene._loadScreen.activeSelf);
+        Assert.Equal((false, 0), (_scene._loadScreen.activeSelf, Local.GetComponent<PlayerVisual>()._raceModelObject.layer));
         Local._currentGameCondition = GameCondition.Loading_Game;
         HostScene.Run_Frames(30);
-        Assert.True(_scene._loadScreen.activeSelf);
-        Assert.Equal(10, Local.GetComponent<PlayerVisual>()._raceModelObject.layer);
-        Local._currentGameCondition = GameCondition.In_Game;
-        HostScene.Run_Frames(30);
-        Assert.False(_scene._loadScreen.activeSelf);
-        Assert.Equal(0, Local.GetComponent<PlayerVisual>()._raceModelObject.layer);
+        Assert.Equal((true, 10), (_scene._loadScreen.activeSelf, Local.GetComponent<PlayerVisual>()._raceModelObject.layer));
     }
 
     [Fact]

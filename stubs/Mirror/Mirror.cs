@@ -1,5 +1,6 @@
 // Stand-in for the Mirror networking library (not rebuilt): server and clients share one process,
-// a message, Command or ClientRpc is a direct call, and SyncVar hooks run once a frame on change.
+// a message is a direct call, a Command or ClientRpc is queued (stubs/Weaver) and delivered once a
+// frame, and SyncVar hooks run once a frame on change.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,7 +51,7 @@ namespace Mirror
         private static uint _nextNetId;
         private static readonly Dictionary<Type, FieldInfo[]> _syncVarFields = new Dictionary<Type, FieldInfo[]>();
 
-        static NetworkServer() => Engine._afterLateUpdate += Check_SyncVars;
+        static NetworkServer() => Engine._afterLateUpdate += () => { NetworkBehaviour.Run_Queue(); Check_SyncVars(); };
 
         public static void RegisterHandler<T>(Action<NetworkConnectionToClient, T> handler, bool requireAuthentication = true) where T : struct, NetworkMessage =>
             _handlers[typeof(T)] = (conn, msg) => handler(conn, (T)msg);
@@ -168,6 +169,37 @@ namespace Mirror
         public virtual void OnStartAuthority() { }
         public virtual void OnStartLocalPlayer() { }
         public virtual void OnStopLocalPlayer() { }
+
+        private static readonly Queue<(NetworkBehaviour behaviour, string method, object[] args)> _calls = new Queue<(NetworkBehaviour, string, object[])>();
+        private static (NetworkBehaviour behaviour, string method) _delivering;
+
+        /// <summary>
+        /// Called at the top of each Command and ClientRpc (stubs/Weaver): queues the call and returns
+        /// true, or returns false when the queue itself is delivering that call.
+        /// </summary>
+        public static bool Queue_Call(NetworkBehaviour behaviour, string method, object[] args)
+        {
+            if (ReferenceEquals(_delivering.behaviour, behaviour) && _delivering.method == method)
+            {
+                _delivering = default;
+                return false;
+            }
+            _calls.Enqueue((behaviour, method, args));
+            return true;
+        }
+
+        // Once a frame after LateUpdate, until empty: calls made while it runs are delivered in the same pass.
+        internal static void Run_Queue()
+        {
+            while (_calls.Count > 0)
+            {
+                var (behaviour, method, args) = _calls.Dequeue();
+                if (!behaviour) continue;
+                _delivering = (behaviour, method);
+                Engine.Call(behaviour, behaviour.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), args);
+                _delivering = default;
+            }
+        }
     }
 
     public class NetworkManager : MonoBehaviour

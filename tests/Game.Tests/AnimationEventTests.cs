@@ -58,6 +58,7 @@ public class AnimationEventTests : HostTest {
         _a.Set_ZRotation(60);
         Assert.Equal((false, false, 0.5), (_c._meleeJumpHitBox.enabled, _c._isAirAttacked, Round(Abs(_r.localRotation.z), 3)));
         _a.Reset_Spin();
+        HostScene.Run_Frames(1);
         _a.Init_HoriztonalSpin(90);
         HostScene.Run_Frames(60);
         Assert.Equal(0.707f, _r.localRotation.y, 2);

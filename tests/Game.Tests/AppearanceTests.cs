@@ -58,13 +58,15 @@ public class AppearanceTests : HostTest {
         Animator _a = V._visualAnimator;
         Transform _r = V._raceModelRotater.transform;
         V.Cmd_CrossFadeAnim("Run", 0.1f, 0);
+        HostScene.Run_Frames(1);
         Assert.True(_a.GetBool("_inMovement"));
         V.Cmd_CrossFadeAnim("Idle", 0.1f, 0);
+        V.Cmd_SetPlaybackSpeed(0.5f);
+        HostScene.Run_Frames(1);
         _a.CrossFade("Run", 0, 0);
         V.Rpc_CrossFadeAnim("Cast", 0.1f, 1);
-        Assert.Equal(("Idle", "Cast", false), (_a.states[0], _a.states[1], _a.GetBool("_inMovement")));
-        V.Cmd_SetPlaybackSpeed(0.5f);
-        Assert.Equal(0.5f, _a.speed);
+        HostScene.Run_Frames(1);
+        Assert.Equal(("Idle", "Cast", false, 0.5f), (_a.states[0], _a.states[1], _a.GetBool("_inMovement"), _a.speed));
         V.Rpc_PreventRotationLerp(0.5f);
         V.Rpc_RandomSpinPlayerModel(180);
         HostScene.Run_Frames(10);

@@ -21,10 +21,15 @@ public class CastingTests : HostTest {
         Assert.Equal(_prompt, _scene._errorPrompt.text);
     }
 
+    // Spawned skill objects stay at the root, from earlier tests too.
+    private static Transform[] SkillObjects() => ((IEnumerable)typeof(Engine).GetField("_components", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
+        .OfType<Transform>().Where(_t => _t && _t.name == "skillObject" && !_t.parent).ToArray();
+
     [Fact]
     public void Cast_FromKeyPress_ChannelsThenReleasesTheSkill() {
         ScriptableSkill _fireball = _scene._skills[0];
         Vector3 _at = Local.transform.position = new Vector3(2, 0, 3);
+        Transform[] _before = SkillObjects();
         GameObject _glyph = Get<GameObject>(_effect, "_groundGlyphObject");
         AudioSource _channelSound = Get<AudioSource>(_effect, "_aSrc");
         ParticleSystem[] _channel = Get<ParticleSystem[]>(_effect, "_castChannelEffects");
@@ -38,18 +43,19 @@ public class CastingTests : HostTest {
             Assert.Equal((true, _fireball._channelEffectColor, ParticleSystemSimulationSpace.Local, _fireball._channelEffectTexture),
                 (_p.isPlaying, _p.main.startColor, _p.main.simulationSpace, _p.GetComponent<ParticleSystemRenderer>().material.mainTexture));
         Assert.Equal((true, _fireball._channelSound), (_channelSound.isPlaying, _channelSound.clip));
+        HostScene.Run_Frames(1);
         Assert.InRange(_channelSound.volume, 0.01f, 0.1f);
 
-        HostScene.Run_Frames(80);
+        HostScene.Run_Frames(79);
         Assert.Equal(PlayerAction.Casting, Local._currentPlayerAction);
         Assert.InRange(_channelSound.volume, 0.5f, 0.55f);
         HostScene.Run_Frames(10);
         Assert.Equal((PlayerAction.Idle, null, false, false), (Local._currentPlayerAction, _casting._setSkill, _casting._isCasting, _glyph.activeSelf));
         Assert.All(_channel, _p => Assert.False(_p.isPlaying));
         Assert.All(Get<ParticleSystem[]>(_effect, "castEffects"), _p => Assert.True(_p.isPlaying));
-        Assert.Contains(_fireball._castSound, Get<AudioSource>(_effect, "castAsrc").oneShots);
-        Assert.Contains(true, ((IEnumerable)typeof(Engine).GetField("_components", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
-            .OfType<Transform>().Select(_t => _t && _t.name == "skillObject" && !_t.parent && _t.position.Equals(_at)));
+        // Released once: one cast sound and one skill object at the caster.
+        Assert.Equal(_fireball._castSound, Assert.Single(Get<AudioSource>(_effect, "castAsrc").oneShots));
+        Assert.Equal(_at, Assert.Single(SkillObjects().Except(_before)).position);
 
         Press(KeyCode.Alpha2);
         Assert.Equal((PlayerAction.Casting, 20), (Local._currentPlayerAction, _status._currentMana));
@@ -108,13 +114,11 @@ public class CastingTests : HostTest {
 
         _status._currentHealth = 100;
         InputControlManager.current.axisType = AnalogAxisType.Axis_Mouse;
-        foreach (KeyCode _key in new[] { KeyCode.Mouse0, KeyCode.LeftShift, KeyCode.E }) {
+        foreach (KeyCode _key in new[] { KeyCode.E, KeyCode.LeftShift, KeyCode.Mouse0 }) {
             HostScene.Run_Frames(61);
             Press(KeyCode.Alpha1);
             Press(_key);
             Assert.Equal((PlayerAction.Idle, null), (Local._currentPlayerAction, _casting._setSkill));
-            // On a host the Cmd resets the cast before this flag is set, which leaves it set.
-            HostScene.Set(_casting, "_initCastInterruptInput", false);
         }
         Assert.Equal(10, _status._currentMana);
     }

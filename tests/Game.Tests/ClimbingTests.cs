@@ -23,6 +23,7 @@ public class ClimbingTests : HostTest {
     public void Ladder_ClimbFacingAndJumpOff() {
         HostScene.Run_Frames(30);
         Local.gameObject.SendMessage("OnTriggerEnter", Ladder(5));
+        HostScene.Run_Frames(1);
         Assert.Equal(("Climb", 0f), (Anim.states[0], Anim.speed));
         Hold(KeyCode.W, 60);
         Assert.Equal(9.85f, Local.transform.position.y, 0.01f);
@@ -49,6 +50,7 @@ public class ClimbingTests : HostTest {
         Collider _ladder = Ladder(5);
         Local.gameObject.SendMessage("OnTriggerEnter", _ladder);
         Local.gameObject.SendMessage("OnTriggerExit", _ladder);
+        HostScene.Run_Frames(1);
         Assert.Equal(("Jump", 1f, false), (Anim.states[0], Anim.speed, Climb._isClimbing));
         Hold(KeyCode.W, 10);
         Assert.Equal(0f, Local.transform.position.y);

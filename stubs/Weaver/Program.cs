@@ -16,7 +16,7 @@ queueCall.Parameters.Add(new ParameterDefinition(module.TypeSystem.String));
 queueCall.Parameters.Add(new ParameterDefinition(new ArrayType(module.TypeSystem.Object)));
 
 bool changed = false;
-foreach (MethodDefinition method in module.Types.SelectMany(t => t.Methods))
+foreach (MethodDefinition method in module.GetTypes().SelectMany(t => t.Methods))
 {
     if (!method.HasBody || !method.CustomAttributes.Any(a => a.AttributeType.FullName is "Mirror.CommandAttribute" or "Mirror.ClientRpcAttribute")) continue;
     if (method.Body.Instructions.Any(i => i.Operand is MethodReference m && m.Name == queueCall.Name && m.DeclaringType.FullName == behaviour.FullName)) continue;

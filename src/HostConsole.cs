@@ -257,7 +257,7 @@ public class HostConsole : MonoBehaviour {
     /// [SERVERSIDE] Runs a console command, or sends the message to all connected clients.
     /// </summary>
     /// <param name="_message"></param>
-    public void Init_ServerMessage(string _message) {
+    public void Init_ServerMessage(string _message, bool _allowCommand = true) {
         if (_message == string.Empty) return;
 
         // Splitting on both '/' and ' ' puts the word after a leading slash at index 1, e.g.
@@ -273,7 +273,7 @@ public class HostConsole : MonoBehaviour {
         if (multipleMessageArgs.Length > 1) servArgs = multipleMessageArgs[1];
 
         // Check for command use
-        if (servCmd != string.Empty && _message.Contains('/')) {
+        if (_allowCommand && servCmd != string.Empty && _message.StartsWith('/')) {
             New_LogMessage(_message);
             _cmdManager.Init_ConsoleCommand(servCmd, servArgs);
 
@@ -343,7 +343,7 @@ public class HostConsole : MonoBehaviour {
         // decremented after RemoveAt, the entry right after a removed one is not checked.
         for (int i = 0; i < _peerListEntries.Count; i++) {
             if (_peerListEntries[i]._dataID == _connID) {
-                _current.Init_ServerMessage(_peerListEntries[i]._peerPlayer._nickname  + " disconnected from the server.");
+                _current.Init_ServerMessage(_peerListEntries[i]._peerPlayer._nickname  + " disconnected from the server.", false);
                 Destroy(_peerListEntries[i].gameObject);
                 _peerListEntries.RemoveAt(i);
             }

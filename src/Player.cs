@@ -99,7 +99,7 @@ public class Player : NetworkBehaviour {
 
     public override void OnStopLocalPlayer() {
         base.OnStopLocalPlayer();
-        // Profile saving on local-player stop is skipped once the window has lost focus.
+        // Profile saving on local-player stop is skipped while the window is out of focus.
         if (!_checkQuit
          && _currentGameCondition == GameCondition.In_Game) {
             ProfileDataManager._current.Save_ProfileData();
@@ -107,9 +107,7 @@ public class Player : NetworkBehaviour {
     }
 
     private void OnApplicationFocus(bool focus) {
-        if (!focus) {
-            _checkQuit = true;
-        }
+        _checkQuit = !focus;
     }
 
     private void Update() {

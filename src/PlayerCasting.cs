@@ -85,7 +85,7 @@ public class PlayerCasting : NetworkBehaviour
         {
             ErrorPromptTextManager.current.Init_ErrorPrompt("Stunned");
         }
-        else if (_skillLoadout[_index] == null)
+        else if (_index >= _skillLoadout.Length || _skillLoadout[_index] == null)
         {
             ErrorPromptTextManager.current.Init_ErrorPrompt("No Skill");
         }
@@ -142,6 +142,7 @@ public class PlayerCasting : NetworkBehaviour
     [ClientRpc]
     private void Rpc_StartCastChannelEffect(int _index)
     {
+        _setSkill = _skillLoadout[_index];
         _playerCastEffect.Play_ChannelEffect(_skillLoadout[_index]);
     }
 
@@ -286,7 +287,8 @@ public class PlayerCasting : NetworkBehaviour
     [ClientRpc]
     private void Rpc_Client_CastSkill(string _skillName)
     {
-        // Clients that never started the cast locally have no set skill and skip the release.
+        // On the host the server has already released the skill and cleared it, so it is not
+        // released twice.
         if (_setSkill == null) return;
 
         // The skill is sent by name and looked up locally; an unknown name skips the effect.

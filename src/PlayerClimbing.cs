@@ -136,6 +136,7 @@ public class PlayerClimbing : NetworkBehaviour
 
             _pVisual.Cmd_CrossFadeAnim("Climb", 0, 0);
             _pVisual.Cmd_SetPlaybackSpeed(0);
+            _isMoving = false;
         }      
     }
     

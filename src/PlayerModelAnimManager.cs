@@ -128,7 +128,7 @@ public class PlayerModelAnimManager : MonoBehaviour {
     public void Init_HitboxCollider() {
         _pCombat._meleeHitBox.enabled = true;
         StopCoroutine("Reset_Hitboxes");
-        StartCoroutine(Reset_Hitboxes());
+        StartCoroutine("Reset_Hitboxes");
     }
 
     public void Init_JumpHitboxCollider() {

@@ -173,7 +173,7 @@ public class PlayerVisual : NetworkBehaviour
         // ends.
         _preventRotationLerp = true;
         StopCoroutine("PreventRotationLerp_Reset");
-        StartCoroutine(PreventRotationLerp_Reset(_time));
+        StartCoroutine("PreventRotationLerp_Reset", _time);
     }
 
     /// <summary>

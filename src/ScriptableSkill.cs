@@ -22,9 +22,12 @@ public class ScriptableSkill : ScriptableObject {
     public GameObject _skillObject = null;
 
     /// <summary>
-    /// Spends the skill's mana cost from the caster.
+    /// Spends the skill's mana cost from the caster, and sets it as the skill the server channels.
     /// </summary>
-    public void Init_SkillInput(StatusEntity _caster) => _caster._currentMana -= _manaCost;
+    public void Init_SkillInput(StatusEntity _caster) {
+        _caster._currentMana -= _manaCost;
+        _caster.GetComponent<PlayerCasting>().Cast_Skill(this);
+    }
 
     /// <summary>
     /// Spawns the skill's object at the caster.

@@ -39,8 +39,8 @@ public class ScriptableWeaponType : ScriptableObject {
     public AudioClip _swingSfx;
 
     [Header("Animation Clip Params")]
-    public string _weaponTypeSheatheClipHandle = "Hold_typeName";
-    public string _weaponTypeUnsheatheClipHandle = "PutAway_typeName";
+    public string _weaponTypeSheatheClipHandle = "PutAway_typeName";
+    public string _weaponTypeUnsheatheClipHandle = "Hold_typeName";
     public string _weaponTypeAttackClipHandle = "typeName_atk";
     public string _weaponTypeJumpAttackClipHandle = "typeName_jumpAtk";
     public string _weaponTypeJumpLandClipHandle = "typeName_jumpLand";

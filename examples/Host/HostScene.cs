@@ -164,8 +164,8 @@ public class HostScene {
         Set(_castEffect, "castAsrc", Add<AudioSource>(_p, "CastAudio"));
         Set(_castEffect, "_castInterruptAsrc", Add<AudioSource>(_p, "InterruptAudio"));
         _casting._playerCastEffect = _castEffect;
-        // One loadout slot per action-bar key.
-        _casting._skillLoadout = new[] { _scene._skills[0], _scene._skills[1], _scene._skills[2], null, null, null };
+        // The loadout's four default slots; the last two action-bar keys have none.
+        _casting._skillLoadout = new[] { _scene._skills[0], _scene._skills[1], _scene._skills[2], null };
 
         // Combat and equipment
         ScriptableWeaponType _weaponType = ScriptableObject.CreateInstance<ScriptableWeaponType>();

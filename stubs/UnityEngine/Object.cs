@@ -213,13 +213,21 @@ namespace UnityEngine
             return c;
         }
 
-        // As in the engine, only routines started by name stop by name; this stand-in starts none by name.
-        public void StopCoroutine(string methodName) { }
+        // As in the engine, only routines started by name stop by name.
+        public Coroutine StartCoroutine(string methodName, object value = null)
+        {
+            MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            Coroutine c = StartCoroutine((IEnumerator)m.Invoke(this, value == null ? null : new[] { value }));
+            c._name = methodName;
+            return c;
+        }
+        public void StopCoroutine(string methodName) => _routines.RemoveAll(c => c._name == methodName);
     }
 
     public class Coroutine
     {
         internal IEnumerator _routine;
+        internal string _name;
         internal double _resumeAt;
         internal int _frame;
 

@@ -23,6 +23,10 @@ public class AnimationEventTests : HostTest {
         _a.PlayWeaponSwingSound();
         HostScene.Run_Frames(6);
         Assert.Equal((true, 15f, "swing"), (_c._meleeHitBox.enabled, _c._meleeHitBox.GetComponent<DamageCollider>()._damageForce, _s._aSrcGeneral.oneShots[0].name));
+        // A second hit restarts the hitbox time.
+        _a.gameObject.SendMessage("Init_HitboxCollider");
+        HostScene.Run_Frames(6);
+        Assert.True(_c._meleeHitBox.enabled);
         HostScene.Run_Frames(4);
         Assert.False(_c._meleeHitBox.enabled);
     }

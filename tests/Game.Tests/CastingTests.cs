@@ -67,6 +67,17 @@ public class CastingTests : HostTest {
     }
 
     [Fact]
+    public void RemoteCast_IsReleasedByTheServer() {
+        PlayerCasting _guest = Connect_Guest(_scene._appearanceProfile).identity.GetComponent<PlayerCasting>();
+        HostScene.Run_Frames(30);
+        Transform[] _before = SkillObjects();
+        _guest.Cmd_InitSkill(0);
+        HostScene.Run_Frames(95);
+        Assert.Equal((PlayerAction.Idle, null), (_guest.GetComponent<Player>()._currentPlayerAction, _guest._setSkill));
+        Assert.Single(SkillObjects().Except(_before));
+    }
+
+    [Fact]
     public void Selection_IsRefusedWithItsPrompt() {
         Local._currentPlayerCondition = PlayerCondition.Dead;
         Press(KeyCode.Alpha1, "You're dead");

@@ -9,24 +9,25 @@ public class ConsoleTests : HostTest {
 
     [Fact]
     public void TypedLines_ReachEveryClientRunHelpAndKick() {
-        NetworkConnectionToClient _guest = Connect_Guest(ScriptableObject.CreateInstance<PlayerAppearance_Profile>());
+        NetworkConnectionToClient _guest = Connect_Guest(ScriptableObject.CreateInstance<PlayerAppearance_Profile>(), "AC/DC");
         HostScene.Run_Frames(1);
         Player _guestPlayer = _guest.identity.GetComponent<Player>();
 
         _scene.Type_ConsoleLine("hello all");
+        _scene.Type_ConsoleLine("and/or");
         Assert.Contains("] hello all\n", ConsoleLog);
-        Assert.Equal("hello all\n", ChatLog);
-        Assert.Equal("hello all", ((ServerMessage)Assert.Single(_guest.received)).servMsg);
+        Assert.Equal("hello all\nand/or\n", ChatLog);
+        Assert.Equal(new[] { "hello all", "and/or" }, _guest.received.ConvertAll(_m => ((ServerMessage)_m).servMsg).ToArray());
 
         _scene.Type_ConsoleLine("/help");
         Assert.Contains("/kick <nickname>", ConsoleLog);
 
-        _scene.Type_ConsoleLine("/kick Guest");
+        _scene.Type_ConsoleLine("/kick AC/DC");
         Assert.False(_guestPlayer);
         Assert.False(NetworkServer.connections.ContainsKey(_guest.connectionId));
         Assert.Equal("Host", Assert.Single(HostConsole._current._peerListEntries)._peerPlayer._nickname);
-        Assert.Contains("] Guest disconnected from the server.\n", ConsoleLog);
-        Assert.EndsWith("Guest disconnected from the server.\n", ChatLog);
+        Assert.Contains("] AC/DC disconnected from the server.\n", ConsoleLog);
+        Assert.EndsWith("AC/DC disconnected from the server.\n", ChatLog);
     }
 
     [Fact]

@@ -32,9 +32,9 @@ public abstract class HostTest : IDisposable {
         Assert.Empty(_errors);
     }
 
-    // A remote client joins as "Guest" with that look, as the transport hands it on.
-    protected NetworkConnectionToClient Connect_Guest(PlayerAppearance_Profile _look) =>
-        _scene._networkManager.GetComponent<TelepathyTransport>().Connect_RemoteClient(new PlayerProfileDataMessage() { _nickName = "Guest", _appearanceProfile = _look });
+    // A remote client joins with that nickname and look, as the transport hands it on.
+    protected NetworkConnectionToClient Connect_Guest(PlayerAppearance_Profile _look, string _nickname = "Guest") =>
+        _scene._networkManager.GetComponent<TelepathyTransport>().Connect_RemoteClient(new PlayerProfileDataMessage() { _nickName = _nickname, _appearanceProfile = _look });
 
     protected static T Get<T>(object _target, string _field) =>
         (T)_target.GetType().GetField(_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(_target);

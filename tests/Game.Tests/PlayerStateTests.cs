@@ -23,15 +23,22 @@ public class PlayerStateTests : HostTest {
     }
 
     [Fact]
-    public void Profile_NotSavedAfterFocusLossOrWhileLoading() {
+    public void Profile_NotSavedOutOfFocusOrWhileLoading() {
+        HostScene.Run_Frames(30);
         File.Delete(_profileFile);
         Local.gameObject.SendMessage("OnApplicationFocus", false);
         _scene._networkManager.StopHost();
         _scene._networkManager.StartHost();
-        HostScene.Run_Frames(3);
+        HostScene.Run_Frames(30);
         Local._currentGameCondition = GameCondition.Loading_Game;
         _scene._networkManager.StopHost();
         Assert.False(File.Exists(_profileFile));
+        _scene._networkManager.StartHost();
+        HostScene.Run_Frames(30);
+        Local.gameObject.SendMessage("OnApplicationFocus", false);
+        Local.gameObject.SendMessage("OnApplicationFocus", true);
+        _scene._networkManager.StopHost();
+        Assert.True(File.Exists(_profileFile));
     }
 
     [Fact]

@@ -453,7 +453,7 @@ public class PlayerVisual : NetworkBehaviour
     /// Client-side only. It does nothing until a model exists and its RenderModify has found
     /// skinned renderers.
     /// </summary>
-    public void RenderPlayerModel(bool _isTrue)
+    public void RenderPlayerModel(bool _isVisible)
     {
         //Execute only on clients
         if (!isClient) return;
@@ -467,22 +467,22 @@ public class PlayerVisual : NetworkBehaviour
         //Stealth Condition, delay show up
         if (GetComponent<PlayerCombat>()._currentSheathCondition == WeaponSheathCondition.Sheathed)
         {
-            StartCoroutine(Delay_ShowRenders(_isTrue));
+            StartCoroutine(Delay_ShowRenders(_isVisible));
             return;
         }
 
         //Emit display changes
-        Emit_RenderDisplay(_isTrue);
+        Emit_RenderDisplay(_isVisible);
 
         //Show up effects
         _teleportEffect.Play();
     }
 
-    private IEnumerator Delay_ShowRenders(bool _isTrue)
+    private IEnumerator Delay_ShowRenders(bool _isVisible)
     {
         yield return new WaitForSeconds(0.2f);
         //Emit display changes
-        Emit_RenderDisplay(_isTrue);
+        Emit_RenderDisplay(_isVisible);
 
         //Show up effects
         _teleportEffect.Play();
@@ -492,7 +492,7 @@ public class PlayerVisual : NetworkBehaviour
     /// Hiding works by moving every object under the model container to the "Cull Object Render"
     /// layer, and showing moves them back to "Default". The renderers themselves stay enabled.
     /// </summary>
-    private void Emit_RenderDisplay(bool _isTrue)
+    private void Emit_RenderDisplay(bool _isVisible)
     {
         if (!_playerRaceModel) return;
 
@@ -504,7 +504,7 @@ public class PlayerVisual : NetworkBehaviour
         _raceModelRenderMod.FindRenders();
 
         //false condition
-        if (!_isTrue)
+        if (!_isVisible)
         {
             Transform[] _cTransforms = _raceModelContainer.gameObject.GetComponentsInChildren<Transform>();
 

@@ -233,9 +233,9 @@ public class PlayerCasting : NetworkBehaviour
         bool input = Input.GetKeyDown(_keys.attack) || Input.GetKeyDown(_keys.dash) || (Input.GetKeyDown(_keys.interact));
 
         // Interrupting by input only works in mouse axis mode.
-        bool IsMouseInputMode = (_keys.axisType == AnalogAxisType.Axis_Mouse && input);
+        bool interruptInput = (_keys.axisType == AnalogAxisType.Axis_Mouse && input);
 
-        if (IsMouseInputMode)
+        if (interruptInput)
         {
             Cmd_InitCastInterrupt();
             _initCastInterruptInput = true;

@@ -152,11 +152,11 @@ public class Player : NetworkBehaviour {
 
 
             // Display player relative level
-            int lvlPrintToTop = _pStats._currentLevel - _mainPlayer._pStats._currentLevel;
-            if (lvlPrintToTop < -2) _lvlDisp = string.Format("<color=lime>(lv-{0})</color>", _pStats._currentLevel);
-            if (lvlPrintToTop >= -2) _lvlDisp = string.Format("<color=yellow>(lv-{0})</color>", _pStats._currentLevel);
-            if (lvlPrintToTop >= 5) _lvlDisp = string.Format("<color=orange>(lv-{0})</color>", _pStats._currentLevel);
-            if (lvlPrintToTop >= 7) _lvlDisp = string.Format("<color=red>(lv-{0})</color>", _pStats._currentLevel);
+            int lvlDifference = _pStats._currentLevel - _mainPlayer._pStats._currentLevel;
+            if (lvlDifference < -2) _lvlDisp = string.Format("<color=lime>(lv-{0})</color>", _pStats._currentLevel);
+            if (lvlDifference >= -2) _lvlDisp = string.Format("<color=yellow>(lv-{0})</color>", _pStats._currentLevel);
+            if (lvlDifference >= 5) _lvlDisp = string.Format("<color=orange>(lv-{0})</color>", _pStats._currentLevel);
+            if (lvlDifference >= 7) _lvlDisp = string.Format("<color=red>(lv-{0})</color>", _pStats._currentLevel);
             _nicknameText.text = _nickname + " <b>" + _lvlDisp + "</b>";  
         }
     }

@@ -309,14 +309,13 @@ public class PlayerModelAnimManager : MonoBehaviour {
     public void Init_EyeCondition(int _index) {
         // An expression marked infinite is not overridden by animation events.
         if (_raceModel._eyeConditionIsInfinite) { return; }
-        // The int is cast through byte, so values wrap modulo 256 before becoming an EyeCondition,
-        // for example 257 becomes 1.
-        _raceModel.Set_EyeCondition((EyeCondition)(byte)_index, 1.25f);
+        // EyeCondition is byte-backed, so values wrap modulo 256, for example 257 becomes 1.
+        _raceModel.Set_EyeCondition((EyeCondition)_index, 1.25f);
     }
 
     public void Init_MouthCondition(int _index) {
         if (_raceModel._mouthConditionIsInfinite) { return; }
         // Same byte wrap as the eye condition, and an infinite mouth expression is kept.
-        _raceModel.Set_MouthCondition((MouthCondition)(byte)_index, 1.25f);
+        _raceModel.Set_MouthCondition((MouthCondition)_index, 1.25f);
     }
 }

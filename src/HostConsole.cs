@@ -139,7 +139,7 @@ public class HostConsole : MonoBehaviour {
 
         if (Input.GetKeyDown(KeyCode.BackQuote)) {
             _hostConsoleElement.isEnabled = !_hostConsoleElement.isEnabled;
-        };
+        }
 
         // Force auto scroll to prevent focus lost...
         if (!_hostConsoleElement.isEnabled) {
@@ -228,10 +228,10 @@ public class HostConsole : MonoBehaviour {
 
         // The name holds month, day, hour and minute only, so two saves within the same minute
         // overwrite each other. The text is written as plain text despite the .rtf extension.
-        string time = string.Format("AuditLog_[{0}-{1}-{2}-{3}].rtf", DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute);
-        File.WriteAllText(_dataPath + time, _consoleTextField.text);
+        string fileName = string.Format("AuditLog_[{0}-{1}-{2}-{3}].rtf", DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute);
+        File.WriteAllText(_dataPath + fileName, _consoleTextField.text);
 
-        New_LogMessage("Audit log saved. (" + time + ").");
+        New_LogMessage("Audit log saved. (" + fileName + ").");
     } 
 
     public void Send_ServerMessage(string _message) {
@@ -283,8 +283,7 @@ public class HostConsole : MonoBehaviour {
             };
             // Sent on channel 0.
             NetworkServer.SendToAll(_msg, 0, false);
-            string _print = _message ?? "";
-            New_LogMessage(_print);
+            New_LogMessage(_message);
         }
     }
 

@@ -25,10 +25,7 @@ public class AtlyssNetworkManager : NetworkManager {
 
     public override void OnClientConnect() {
         base.OnClientConnect();
-        NetworkClient.Send(new PlayerProfileDataMessage() {
-            _nickName = ProfileDataManager._current._nickname,
-            _appearanceProfile = ProfileDataManager._current._appearanceProfile
-        });
+        NetworkClient.Send(ProfileDataManager._current.Get_ProfileData());
     }
 
     public override void OnServerDisconnect(NetworkConnectionToClient _conn) {

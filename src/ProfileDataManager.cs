@@ -11,12 +11,14 @@ public class ProfileDataManager : MonoBehaviour {
 
     private void Awake() => _current = this;
 
+    // The profile as the client sends it on joining and as it is saved.
+    public PlayerProfileDataMessage Get_ProfileData() => new PlayerProfileDataMessage() {
+        _nickName = _nickname,
+        _appearanceProfile = _appearanceProfile
+    };
+
     public void Save_ProfileData() {
         Directory.CreateDirectory(Application.dataPath);
-        PlayerProfileDataMessage _profileData = new PlayerProfileDataMessage() {
-            _nickName = _nickname,
-            _appearanceProfile = _appearanceProfile
-        };
-        File.WriteAllText(Application.dataPath + "/ProfileData.json", JsonUtility.ToJson(_profileData, true));
+        File.WriteAllText(Application.dataPath + "/ProfileData.json", JsonUtility.ToJson(Get_ProfileData(), true));
     }
 }

@@ -216,7 +216,7 @@ namespace UnityEngine
         // As in the engine, only routines started by name stop by name.
         public Coroutine StartCoroutine(string methodName, object value = null)
         {
-            MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            MethodInfo m = Engine.Find_Method(GetType(), methodName);
             Coroutine c = StartCoroutine((IEnumerator)m.Invoke(this, value == null ? null : new[] { value }));
             c._name = methodName;
             return c;
